@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public partial class Guide : MonoBehaviour {
+
+	UnityEngine.AI.NavMeshAgent agent;
+	// Use this for initialization
+	void Start () {
+		agent = GetComponent<UnityEngine.AI.NavMeshAgent>();
+		InvokeRepeating("Check", 2, 2);
+		if (FindObjectOfType<EndLevel>())
+			target = FindObjectOfType<EndLevel>().transform;
+		else if (FindObjectOfType<EndLevelOffline>())
+			target = FindObjectOfType<EndLevelOffline>().transform;
+		UnityEngine.AI.NavMeshHit closesHit;
+		UnityEngine.AI.NavMesh.SamplePosition(target.position, out closesHit, 100, -1);
+		agent.SetDestination(closesHit.position);
+	}
+
+	void Check() {
+		if (agent.remainingDistance < 2 && !IsInvoking("DestroySelf"))
+			Invoke("DestroySelf", 6);
+	}
+
+	void DestroySelf() {
+		Destroy(gameObject);
+	}
+}
