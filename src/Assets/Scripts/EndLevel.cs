@@ -27,6 +27,8 @@ public partial class EndLevel : NetworkBehaviour {
 
     bool loading = false;
 
+    Color startCol;
+
 	// Use this for initialization
 	void Start () {
         numberOfEnemies = FindObjectsOfType<Enemy>().Length;

@@ -14,6 +14,8 @@ public partial class EndLevelOffline : MonoBehaviour {
 
     public GUISkin skin;
 
+    Color startCol;
+
     // Use this for initialization
     void Start()
     {

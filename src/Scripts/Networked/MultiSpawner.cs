@@ -8,6 +8,7 @@ public partial class MultiSpawner : NetworkBehaviour
     public GameObject[] normalEnemies;
     public GameObject[] specialEnemies;
     public GameObject spawnEffect;
+    public Transform[] enemySpawnPoints;
     [SyncVar]
     public int wave;
     [SyncVar]

@@ -8,6 +8,7 @@ public partial class MultiSpawnerOffline : MonoBehaviour
     public GameObject[] normalEnemies;
     public GameObject[] specialEnemies;
     public GameObject spawnEffect;
+    public Transform[] enemySpawnPoints;
     public int wave;
     public int enemiesInWave = 5;
     public int maxEnemiesAtOnce = 12;

@@ -48,6 +48,11 @@ namespace UnityEngine.Networking
 			SetCanClick ();
 		}
 
+		private void Refresh(){
+			SetMatchHost ("mm.unet.unity3d.com", 443, true);
+			matchMaker.ListMatches (0, (1000), string.Empty, true, 0, 0, OnMatchList);
+		}
+
 		void Update(){
 			// handle all touches (made for server browser)
 			if (Input.touchCount > 0){

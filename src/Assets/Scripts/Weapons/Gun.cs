@@ -10,6 +10,9 @@ public class Gun : MonoBehaviour
     public float secondsBetweenShots;
     public float nextPossibleShootTime;
 
+    public Transform[] firePoints;
+    public Transform aimPoint;
+
     public GameObject muzzleFlash;
     public GameObject[] hitEffects;
 

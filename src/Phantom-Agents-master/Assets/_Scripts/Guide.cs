@@ -3,6 +3,7 @@ using UnityEngine;
 public partial class Guide : MonoBehaviour {
 
 	UnityEngine.AI.NavMeshAgent agent;
+	public Transform target;
 	// Use this for initialization
 	void Start () {
 		agent = GetComponent<UnityEngine.AI.NavMeshAgent>();

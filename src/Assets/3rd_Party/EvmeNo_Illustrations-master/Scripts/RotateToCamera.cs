@@ -1,6 +1,9 @@
 using UnityEngine;
 
 public partial class RotateToCamera : MonoBehaviour {
+    public Transform thingToLookAt;
+    Quaternion targetRotation;
+
 	void Start () {
         Camera[] cams = FindObjectsOfType<Camera>();
         foreach (Camera cam in cams) 

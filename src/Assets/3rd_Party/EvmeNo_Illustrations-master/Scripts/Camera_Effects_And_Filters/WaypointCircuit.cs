@@ -6,6 +6,9 @@ namespace UnityStandardAssets.Utility
     {
         public partial struct RoutePoint
         {
+            public Vector3 position;
+            public Vector3 direction;
+
             public RoutePoint(Vector3 position, Vector3 direction)
             {
                 this.position = position;

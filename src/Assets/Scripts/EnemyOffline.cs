@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class EnemyOffline : EntityOffline
+{
+    void Start()
+    {
+        health = maxHealth;
+    }
+
+    void Update()
+    {
+        if (dead)
+        {
+            Destroy(gameObject);
+        }
+    }
+}
