@@ -27,11 +27,10 @@ public static class Program
 
     static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-    // the frame that takes the input, then the one that shows its result
+    // the frame that takes the input, then the few that show its result
     static void Frames()
     {
-        Host.Step();
-        Host.Step();
+        for (int i = 0; i < 3; i++) Host.Step();
     }
 
     static void Run(string line)
