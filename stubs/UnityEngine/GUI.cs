@@ -18,7 +18,6 @@ namespace UnityEngine
         public FontStyle fontStyle;
         public TextAnchor alignment;
         public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState(), active = new GUIStyleState();
-        public GUIStyle() { name = string.Empty; }
         public GUIStyle(string name) { this.name = name; }
         public static GUIStyle none { get { return new GUIStyle("none"); } }
         public static implicit operator GUIStyle(string name) { return new GUIStyle(name); }
