@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -24,7 +23,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public override bool Equals(object other) { return ReferenceEquals(this, other); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name; }
 
         internal Object CloneRaw() { return (Object)MemberwiseClone(); }
 
@@ -34,11 +32,6 @@ namespace UnityEngine
         {
             GameObject go = obj as GameObject ?? ((Component)obj).gameObject;
             go.transform.root.gameObject.kept = true;
-        }
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            GameObject go = (GameObject)(Object)original;
-            return (T)(Object)Host.Clone(go, go.transform.position, go.transform.rotation, null);
         }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
