@@ -113,6 +113,9 @@ public static class Scenes
         c.cam = cam.transform;
         c.mask = -1;
         c.flameEffect = flame.AddComponent<ParticleSystem>();
+        c.flameEffect.playOnAwake = false;
+        c.flameEffect.startSpeed = 8;
+        c.flameEffect.startLifetime = 1;
         c.rocketFirePoint = Obj("RocketFirePoint", cam.transform, 0.2f, 0, 1).transform;
         c.rocketEffect = Rocket();
         c.guidePrefab = Host.Prefab("Guide");
@@ -168,10 +171,13 @@ public static class Scenes
     static GameObject Rocket()
     {
         GameObject explosion = Host.Prefab("Explosion");
-        explosion.AddComponent<ParticleSystem>();
+        explosion.AddComponent<ParticleSystem>().loop = false;
         explosion.AddComponent<RocketExplosion>();
         GameObject rocket = Host.Prefab("Rocket");
-        rocket.AddComponent<ParticleSystem>();
+        ParticleSystem flight = rocket.AddComponent<ParticleSystem>();
+        flight.loop = false;
+        flight.startSpeed = 40;
+        flight.startLifetime = 2;
         rocket.AddComponent<Rocket>().explosion = explosion;
         return rocket;
     }

@@ -14,7 +14,7 @@ public class EffectTests : Play
     }
 
     [Fact]
-    public void BulletsGrenadesRocketsAndExplosionsHitWhatTheyTouch()
+    public void BulletsAndGrenadesHitWhatTheyTouch()
     {
         Enemy target = Thing<Enemy>("Target", 10, "Enemy");
         Host.Step();
@@ -33,16 +33,6 @@ public class EffectTests : Play
         Host.Step();
         Assert.Null(Host.Find("Grenade"));
         Assert.Equal(9, Host.Find("Blast(Clone)").transform.position.z);
-
-        Rocket rocket = Thing<Rocket>("Rocket");
-        rocket.gameObject.AddComponent<ParticleSystem>();
-        rocket.explosion = Host.Prefab("Explosion");
-        rocket.explosion.AddComponent<RocketExplosion>();
-        Host.Send(rocket.gameObject, "OnParticleCollision", target.gameObject);
-        GameObject explosion = Host.Find("Explosion(Clone)");
-        Assert.Equal(9.5f, explosion.transform.position.z, 3);
-        Host.Send(explosion, "OnParticleCollision", target.gameObject);
-        Assert.Equal(50, target.health);
     }
 
     [Fact]
@@ -51,15 +41,12 @@ public class EffectTests : Play
         DamageOther flame = Thing<DamageOther>("Flame", 0, "Player");
         flame.damage = 5;
         Enemy enemy = Thing<Enemy>("Enemy", 1, "Enemy");
-        EnemyOffline enemyOffline = Thing<EnemyOffline>("EnemyOffline", 2, "Enemy");
         Enemy friend = Thing<Enemy>("Friend", 3, "Player");
         Host.Step();
         Host.Send(flame.gameObject, "OnTriggerEnter", enemy.GetComponent<Collider>());
-        Host.Send(flame.gameObject, "OnParticleCollision", enemyOffline.gameObject);
         Host.Send(flame.gameObject, "OnTriggerEnter", friend.GetComponent<Collider>());
         Host.Send(flame.gameObject, "OnParticleCollision", friend.gameObject);
         Assert.Equal(95, enemy.health);
-        Assert.Equal(95, enemyOffline.health);
         Assert.Equal(100, friend.health);
     }
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.Networking;
 using Xunit;
 
 public class MissionTests : Play
@@ -49,23 +50,33 @@ public class MissionTests : Play
     }
 
     [Fact]
-    public void FlamethrowerPlaysTheFlameAndRocketLauncherFiresAtTheAim()
+    public void FlamethrowerBurnsTheEnemyAheadAndHostedRocketsExplodeAtTheAim()
     {
         Loadout.primSecSid = new[] { 9, 10, 0 };
         StartMission(1);
+        Walk(1);
         Click("Fire");
         Assert.True(Player.flameEffect.isPlaying);
+        Wait(1);
+        Assert.InRange(Host.Find("Enemy 1").GetComponent<EnemyOffline>().health, 50, 99);
+        Wait(9);
+        Assert.Null(Host.Find("Enemy 1"));
+        Assert.NotNull(Host.Find("Enemy 2"));
+        Assert.Equal(100, Player.health);
         Click("Fire");
         Assert.False(Player.flameEffect.isPlaying);
 
+        NetworkServer.active = true;
+        NetworkManager manager = new GameObject("Manager").AddComponent<NetworkManager>();
+        manager.playerPrefab = Scenes.Player(true);
+        manager.ServerChangeScene("Mission 1");
+        Wait(0.5f);
         Click("Flame");
         Click("AT");
         Click("Fire");
-        Wait(2.1f);
-        GameObject rocket = Host.Find("Rocket(Clone)");
-        Assert.NotNull(rocket);
-        Vector3 toEnemy = (Host.Find("Enemy 1").transform.position - rocket.transform.position).normalized;
-        Assert.True(Vector3.Dot(rocket.transform.forward, toEnemy) > 0.999f);
+        Wait(2.5f);
+        Assert.Equal(9.5f, Host.Find("Explosion(Clone)").transform.position.z, 2);
+        Assert.Equal(60, Host.Find("Enemy 1").GetComponent<Enemy>().health);
     }
 
     [Fact]

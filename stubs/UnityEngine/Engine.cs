@@ -118,9 +118,51 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
+        class Particle
+        {
+            public Vector3 position, velocity;
+            public float age;
+        }
+
+        public float startSpeed = 5, startLifetime = 5;
+        public bool loop = true, playOnAwake = true;
         public bool isPlaying;
+        bool awoken;
+        List<Particle> particles = new List<Particle>();
+
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
+
+        internal override void OnCloned()
+        {
+            awoken = false;
+            particles = new List<Particle>();
+        }
+
+        // plays on awake; while playing emits a particle a frame along its forward (one only when it does not loop);
+        // a particle ends at the first collider of another root it touches, which the system's object is told of
+        internal override void EngineUpdate()
+        {
+            if (!awoken)
+            {
+                awoken = true;
+                if (playOnAwake) Play();
+            }
+            if (isPlaying)
+            {
+                particles.Add(new Particle { position = transform.position, velocity = transform.forward * startSpeed });
+                if (!loop) isPlaying = false;
+            }
+            foreach (Particle p in particles.ToArray())
+            {
+                Vector3 to = p.position + p.velocity * Time.deltaTime;
+                Collider hit = Physics.Touching(p.position, to, transform.root);
+                p.position = to;
+                p.age += Time.deltaTime;
+                if (hit || p.age >= startLifetime) particles.Remove(p);
+                if (hit) Host.Send(gameObject, "OnParticleCollision", hit.gameObject);
+            }
+        }
     }
 
     public class Animator : Behaviour

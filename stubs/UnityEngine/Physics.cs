@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's physics, plain: every collider is a sphere at its transform; the character
-// controller moves on a flat floor at y = 0 and sends OnTriggerEnter to the triggers it comes to overlap.
+// controller moves on a flat floor at y = 0 and sends OnTriggerEnter to the triggers it comes to overlap; particles
+// touch the solid colliders their path passes within reach of.
 using System;
 
 namespace UnityEngine
@@ -76,6 +77,25 @@ namespace UnityEngine
                 hitInfo = new RaycastHit { collider = c, point = origin + d * t, distance = t };
             }
             return found;
+        }
+
+        // the solid collider of another root that the path from..to comes nearest to first, within its radius
+        internal static Collider Touching(Vector3 from, Vector3 to, Transform ownRoot)
+        {
+            Collider nearest = null;
+            float first = float.MaxValue;
+            Vector3 d = to - from;
+            foreach (Collider c in Object.FindObjectsOfType<Collider>())
+            {
+                if (!c.enabled || c.isTrigger || c.transform.root == ownRoot) continue;
+                float t = d.sqrMagnitude > 0 ? Mathf.Clamp(Vector3.Dot(c.transform.position - from, d) / d.sqrMagnitude, 0, 1) : 0;
+                if (Vector3.Distance(from + d * t, c.transform.position) <= c.radius && t < first)
+                {
+                    first = t;
+                    nearest = c;
+                }
+            }
+            return nearest;
         }
     }
 
