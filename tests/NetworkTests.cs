@@ -38,10 +38,19 @@ public class NetworkTests : Play
         Click("Hello");
         Wait(0.3f);
         Assert.True(Drawn("Alice: Hello"));
+        PlayerCharacterController other = Object.Instantiate(Find<NewServerScript>().playerPrefab, new Vector3(2, 0, 0), Quaternion.Euler(0, -11.31f, 0)).GetComponent<PlayerCharacterController>();
+        Frames();
+        Assert.True(Drawn("Alice: Hello"));
+        other.currentWeaponActive = "M1 Garand";
+        other.currentGun = other.possibleWeapons[0].GetComponent<Gun>();
+        other.CmdReload();
+        for (int i = 0; i < 4; i++) other.BoomBoom();
+        Assert.True(Host.Find("Enemy 1").GetComponent<Enemy>().dead);
+        Assert.Equal(0, PlayerPrefs.GetFloat("EXP"));
         Click("Fire");
         Wait(4);
         Assert.Empty(Object.FindObjectsOfType<Enemy>());
-        Assert.Equal(15, PlayerPrefs.GetFloat("EXP"));
+        Assert.Equal(10, PlayerPrefs.GetFloat("EXP"));
         Click("Fire");
         Walk(10);
         Assert.True(Drawn("Grade"));
@@ -139,6 +148,12 @@ public class NetworkTests : Play
             other.dead = true;
             spawner.CmdCheckLoss();
             Assert.True(spawner.failed);
+
+            foreach (GameObject enemy in GameObject.FindGameObjectsWithTag("Enemy")) Object.Destroy(enemy);
+            spawner.wave = 95;
+            Wait(2);
+            Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Enemy"));
+            Assert.All(GameObject.FindGameObjectsWithTag("Enemy"), e => Assert.Equal("Officer(Clone)", e.name));
         }
     }
 }

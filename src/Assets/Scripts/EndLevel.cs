@@ -48,10 +48,10 @@ public partial class EndLevel : NetworkBehaviour {
     void CmdSetWin()
     {
         beatenLevel = true;
-        kills = numberOfEnemies - FindObjectsOfType<Enemy>().Length;
-        time = Time.timeSinceLevelLoad;
         if (!loading)
         {
+            kills = numberOfEnemies - FindObjectsOfType<Enemy>().Length;
+            time = Time.timeSinceLevelLoad;
             loading = true;
             StartCoroutine(LoadNextLevel());
         }

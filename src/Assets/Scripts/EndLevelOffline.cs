@@ -41,9 +41,9 @@ public partial class EndLevelOffline : MonoBehaviour {
         {
             beatenLevel = true;
             LoadNextLevel();
+            kills = numberOfEnemies - FindObjectsOfType<EnemyOffline>().Length;
+            time = Time.timeSinceLevelLoad;
         }
-        kills = numberOfEnemies - FindObjectsOfType<EnemyOffline>().Length;
-        time = Time.timeSinceLevelLoad;
     }
 
     public void AddDeath()

@@ -367,7 +367,7 @@ public class PlayerCharacterControllerOffline : EntityOffline
             if (GetComponent<CharacterController>())
             {
                 motion = transform.rotation * new Vector3(sideSpeed, -8.4f, forwardSpeed);
-                motion *= Mathf.Abs(xMovPercent) == 100 && Mathf.Abs(yMovePercent) == 100 ? 0.7f : 1;
+                motion *= Mathf.Abs(xMovPercent) == 1 && Mathf.Abs(yMovePercent) == 1 ? 0.7f : 1;
                 if (weaponAnim)
                 {
                     weaponAnim.SetFloat("MoveSpeed", new Vector2(sideSpeed, forwardSpeed).magnitude);

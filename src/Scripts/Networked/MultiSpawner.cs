@@ -22,8 +22,11 @@ public partial class MultiSpawner : NetworkBehaviour
     public bool waveComplete = false;
     [SyncVar]
     public bool failed;
+    [SyncVar]
     private float time;
+    [SyncVar]
     public int kills = 0;
+    [SyncVar]
     public int deaths = 0;
     public GUISkin skin;
     #endregion
@@ -52,7 +55,7 @@ public partial class MultiSpawner : NetworkBehaviour
         {
             if (GameObject.FindGameObjectsWithTag("Enemy").Length < maxEnemiesAtOnce)
             {
-                float calculate = wave / 100;
+                float calculate = wave / 100f;
                 calculate = Mathf.Clamp(calculate, 0, 45);
                 int spawnPoint = Random.Range(0, enemySpawnPoints.Length);
                 GameObject enemyToSpawn = null;

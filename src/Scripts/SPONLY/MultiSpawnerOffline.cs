@@ -44,7 +44,7 @@ public partial class MultiSpawnerOffline : MonoBehaviour
         {
             if (GameObject.FindGameObjectsWithTag("Enemy").Length < maxEnemiesAtOnce)
             {
-                float calculate = wave / 100;
+                float calculate = wave / 100f;
                 calculate = Mathf.Clamp(calculate, 0, 45);
                 int spawnPoint = Random.Range(0, enemySpawnPoints.Length);
                 GameObject enemyToSpawn = null;

@@ -101,6 +101,7 @@ namespace UnityEngine.Networking
 				conn.Disconnect ();
 				return;
 			}
+			base.OnServerConnect (conn);
 		}
 
 		void CheckReady(){

@@ -167,6 +167,7 @@ public class PlayerCharacterController : Entity
     #endregion //Players Comms
     void Start()
     {
+        if (isLocalPlayer || chatLog == null)
         chatLog = new List<string>();
 
         startCol = Color.white;
@@ -229,6 +230,7 @@ public class PlayerCharacterController : Entity
             weaponAnim.gameObject.SetActive(true);
 
             CmdSetName(MainMenu.playerName);
+            GetComponent<FadeGUI>().enabled = true;
         }
 
         CmdReload();
@@ -726,7 +728,7 @@ public class PlayerCharacterController : Entity
             if (GetComponent<CharacterController>())
             {
                 motion = transform.rotation * new Vector3(sideSpeed, -8.4f, forwardSpeed);
-                motion *= (Mathf.Abs(xMovePercent) == 100 && Mathf.Abs(yMovePercent) == 100) ? .7f : 1f;
+                motion *= (Mathf.Abs(xMovePercent) == 1 && Mathf.Abs(yMovePercent) == 1) ? .7f : 1f;
                 if (multiPlayerAnim)
                 {
                     multiPlayerAnim.SetFloat("Forward", forwardSpeed);
@@ -869,6 +871,7 @@ public class PlayerCharacterController : Entity
 		}
 	}
 
+    [Command]
     void CmdSetFlame(bool flame)
     {
         flaming = flame;
@@ -1089,6 +1092,11 @@ public class PlayerCharacterController : Entity
     [ClientRpc]
     void RpcIncreaseEXP(float exp)
     {
+        if (!isLocalPlayer)
+        {
+            return;
+        }
+
         PlayerPrefs.SetFloat("EXP", PlayerPrefs.GetFloat("EXP") + exp);
 
         if (PlayerPrefs.GetFloat("EXP") >= MainMenu.goalExp)
@@ -1151,13 +1159,13 @@ public class PlayerCharacterController : Entity
             rocketFirePoint.LookAt(cam.position + cam.forward * 200f);
         }
 
-        CmdSpawnRocket();
+        CmdSpawnRocket(rocketFirePoint.position, rocketFirePoint.rotation);
     }
 
     [Command]
-    void CmdSpawnRocket()
+    void CmdSpawnRocket(Vector3 firePos, Quaternion fireRot)
     {
-        GameObject rocket = Instantiate(rocketEffect, rocketFirePoint.position, rocketFirePoint.rotation);
+        GameObject rocket = Instantiate(rocketEffect, firePos, fireRot);
 
         NetworkServer.Spawn(rocket);
     }

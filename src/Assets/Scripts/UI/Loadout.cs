@@ -29,7 +29,7 @@ public class Loadout : MonoBehaviour
 
 	public bool poppingUp;
 	public bool equipping;
-	public bool canPress;
+	public bool canPress = true;
 	public bool unlocking;
 	public bool boughtAll;
 
@@ -127,7 +127,7 @@ public class Loadout : MonoBehaviour
 				{
 					if (!poppingUp && !equipping && !unlocking) 
 					{
-						if(GUILayout.Button (string.Empty, weaponLists[i].possibleWeapons[j], GUILayout.Height (Screen.width / 4 / 5.915f)))
+						if(GUILayout.Button (string.Empty, weaponLists[i].possibleWeapons[j], GUILayout.Height (Screen.width / 4 / 5.915f)) && canPress)
 						{
 							PopUp (i, j);
 						}
@@ -145,7 +145,7 @@ public class Loadout : MonoBehaviour
 
 						if (weaponLists [i].possibleWeapons [j] != "MG42" && weaponLists [i].possibleWeapons [j] != "AT" && weaponLists [i].possibleWeapons [j] != "Flame") 
 						{
-							if (GUI.Button (new Rect (GUILayoutUtility.GetLastRect ()), string.Empty, "Locked")) 
+							if (GUI.Button (new Rect (GUILayoutUtility.GetLastRect ()), string.Empty, "Locked") && canPress) 
 							{
 								Unlock (i, j);
 							}
@@ -315,7 +315,7 @@ public class Loadout : MonoBehaviour
 		{
 			touch = Input.touches [0];
 
-			if (new Rect (Screen.width / 20, Screen.height/4, Screen.width/3.5f, Screen.height/1.5f).Contains (touch.position)) 
+			if (new Rect (Screen.width / 20, Screen.height/4, Screen.width/3.5f, Screen.height/1.5f).Contains (new Vector2 (touch.position.x, Screen.height - touch.position.y))) 
 			{
 				if (touch.phase == TouchPhase.Moved) 
 				{
