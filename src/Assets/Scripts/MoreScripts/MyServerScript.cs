@@ -57,7 +57,7 @@ namespace UnityEngine.Networking
 			// handle all touches (made for server browser)
 			if (Input.touchCount > 0){
 				touch = Input.touches [0];
-				if (new Rect (Screen.width / 30, Screen.height / 4 + Screen.height / 10, (Screen.width / 1.125f), Screen.height / 1.6f).Contains (touch.position)) {
+				if (new Rect (Screen.width / 30, Screen.height / 4 + Screen.height / 10, (Screen.width / 1.125f), Screen.height / 1.6f).Contains (new Vector2 (touch.position.x, Screen.height - touch.position.y))) {
 					if (touch.phase == TouchPhase.Moved) {
 						canPress = false;
 						CancelInvoke ("SetCanClick");
