@@ -32,7 +32,7 @@ public class LobbyTestPlayer : NetworkLobbyPlayer
     void Start()
     {
         DontDestroyOnLoad(gameObject);
-        position = new Vector2((float)(Screen.width/40), (float)(Screen.height/4));
+        position = new Vector2(Screen.width/40, Screen.height/4);
         myServer = FindObjectOfType<MyServerScript>(); 
         width = Screen.width / 1.1f;
         height = Screen.height / 10;

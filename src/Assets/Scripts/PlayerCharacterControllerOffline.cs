@@ -298,7 +298,7 @@ public class PlayerCharacterControllerOffline : EntityOffline
                     if (Input.touches[i].position.x > Screen.width / 2)
                     {
                         lookFinger = Input.touches[i].fingerId;
-                        firstPointAim = (Vector2)Input.touches[i].position;
+                        firstPointAim = Input.touches[i].position;
                         xAngTemp = xAngle;
                         yAngTemp = yAngle;
                     }
@@ -307,7 +307,7 @@ public class PlayerCharacterControllerOffline : EntityOffline
                 {
                     if (Input.touches[i].position.x > Screen.width / 2)
                     {
-                        secondPointAim = (Vector2)Input.touches[i].position;
+                        secondPointAim = Input.touches[i].position;
                         xAngle = xAngTemp + (secondPointAim.x - firstPointAim.x) * (aimSensitivity) / Screen.width;
                         yAngle = yAngTemp - ((secondPointAim.y - firstPointAim.y) * ((aimSensitivity / 2)) / Screen.height);
                     }
@@ -318,14 +318,14 @@ public class PlayerCharacterControllerOffline : EntityOffline
                     if (Input.touches[i].position.x < Screen.width / 2)
                     {
                         moveFinger = Input.touches[i].fingerId;
-                        firstPointMove = (Vector2)Input.touches[i].position;
+                        firstPointMove = Input.touches[i].position;
                         xMovePosTemp = firstPointMove.x;
                         yMovePosTemp = Screen.height - firstPointMove.y;
                     }
                 }
                 if (Input.touches[i].fingerId == moveFinger && xMovePosTemp > 0)
                 {
-                    secondPointMove = (Vector2)Input.touches[i].position;
+                    secondPointMove = Input.touches[i].position;
                     xMovePos = xMovePosTemp + (secondPointMove.x - firstPointMove.x);
                     yMovePos = yMovePosTemp - (secondPointMove.y - firstPointMove.y);
                     xMovePos = Mathf.Clamp(xMovePos, xMovePosTemp - (analogueSize / 2), xMovePosTemp + (analogueSize / 2));

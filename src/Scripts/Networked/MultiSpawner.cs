@@ -61,18 +61,18 @@ public partial class MultiSpawner : NetworkBehaviour
                 GameObject enemyToSpawn = null;
                 if (Random.value + calculate < 0.95f)
                 {
-                    enemyToSpawn = (GameObject)Instantiate(normalEnemies[Random.Range(0, normalEnemies.Length)],
+                    enemyToSpawn = Instantiate(normalEnemies[Random.Range(0, normalEnemies.Length)],
                         enemySpawnPoints[spawnPoint].position, enemySpawnPoints[spawnPoint].rotation);
                 }
                 else
                 {
-                    enemyToSpawn = (GameObject)Instantiate(specialEnemies[Random.Range(0, specialEnemies.Length)],
+                    enemyToSpawn = Instantiate(specialEnemies[Random.Range(0, specialEnemies.Length)],
                         enemySpawnPoints[spawnPoint].position, enemySpawnPoints[spawnPoint].rotation);
                 }
 
                 CmdAddSpawned();
                 NetworkServer.Spawn(enemyToSpawn);
-                GameObject newSpawnEffect = (GameObject)Instantiate(spawnEffect, enemySpawnPoints[spawnPoint].position, enemySpawnPoints[spawnPoint].rotation);
+                GameObject newSpawnEffect = Instantiate(spawnEffect, enemySpawnPoints[spawnPoint].position, enemySpawnPoints[spawnPoint].rotation);
                 NetworkServer.Spawn(newSpawnEffect);
             }
         }

@@ -50,17 +50,17 @@ public partial class MultiSpawnerOffline : MonoBehaviour
                 GameObject enemyToSpawn = null;
                 if (Random.value + calculate < 0.95f)
                 {
-                    enemyToSpawn = (GameObject)Instantiate(normalEnemies[Random.Range(0, normalEnemies.Length)],
+                    enemyToSpawn = Instantiate(normalEnemies[Random.Range(0, normalEnemies.Length)],
                         enemySpawnPoints[spawnPoint].position, enemySpawnPoints[spawnPoint].rotation);
                 }
                 else
                 {
-                    enemyToSpawn = (GameObject)Instantiate(specialEnemies[Random.Range(0, specialEnemies.Length)],
+                    enemyToSpawn = Instantiate(specialEnemies[Random.Range(0, specialEnemies.Length)],
                         enemySpawnPoints[spawnPoint].position, enemySpawnPoints[spawnPoint].rotation);
                 }
 
                 CmdAddSpawned();
-                GameObject newSpawnEffect = (GameObject)Instantiate(spawnEffect, enemySpawnPoints[spawnPoint].position, enemySpawnPoints[spawnPoint].rotation);
+                GameObject newSpawnEffect = Instantiate(spawnEffect, enemySpawnPoints[spawnPoint].position, enemySpawnPoints[spawnPoint].rotation);
             }
         }
         else if (enemiesSpawned >= enemiesInWave && GameObject.FindGameObjectsWithTag("Enemy").Length == 0 && !waveComplete)
