@@ -61,31 +61,25 @@ public class PlayerCharacterControllerOffline : EntityOffline
     void Start()
     {
         startCol = GUI.color;
-        float injSize = 0.3f;
-        float injY = injSize / 1.778f;
         injuryOpac = 0;
         analogueSize = Screen.height / 5;
         miniAnalogueSize = analogueSize * 0.75f;
         guideRect = new Rect(Screen.width - (Screen.width / 6), Screen.height - (Screen.width / 10) - (Screen.width / 80), Screen.width / 10, Screen.width / 10);
         attackRect = new Rect(guideRect.x, guideRect.y - (guideRect.height * 1.2f), guideRect.width, guideRect.height);
         Invoke("SetName", 0.5f);
-        int[] orderInLoadout = new int[3];
         for (int i = 0; i < possibleWeapons.Length; i++)
         {
             if (possibleWeapons[i].orderInLoadout == Loadout.primSecSid[0])
             {
                 primarySecondarySidearm[0] = possibleWeapons[i].GetComponent<Animator>();
-                orderInLoadout[0] = i;
             }
             if (possibleWeapons[i].orderInLoadout == Loadout.primSecSid[1])
             {
                 primarySecondarySidearm[1] = possibleWeapons[i].GetComponent<Animator>();
-                orderInLoadout[1] = i;
             }
             if (possibleWeapons[i].orderInLoadout == Loadout.primSecSid[2] + 11)
             {
                 primarySecondarySidearm[2] = possibleWeapons[i].GetComponent<Animator>();
-                orderInLoadout[2] = i;
             }
         }
         weaponAnim = primarySecondarySidearm[0];
@@ -434,7 +428,7 @@ public class PlayerCharacterControllerOffline : EntityOffline
                     {
                         hit.collider.GetComponent<EntityOffline>().TakeDamage(currentGun.bulletDamage);
                     }
-                    GameObject newHitEffect = Instantiate(Resources.Load("BulletImpactFleshSmallEffect") as GameObject, hit.collider.ClosestPoint(hit.point), currentGun.aimPoint.rotation);
+                    Instantiate(Resources.Load("BulletImpactFleshSmallEffect") as GameObject, hit.collider.ClosestPoint(hit.point), currentGun.aimPoint.rotation);
                     if (hit.collider.GetComponent<EntityOffline>().dead)
                     {
                         IncreaseEXP(5);
@@ -447,7 +441,7 @@ public class PlayerCharacterControllerOffline : EntityOffline
                 }
                 else
                 {
-                    GameObject newHitEffect = Instantiate(Resources.Load("BulletImpactStoneEffect") as GameObject, hit.point, currentGun.aimPoint.rotation);
+                    Instantiate(Resources.Load("BulletImpactStoneEffect") as GameObject, hit.point, currentGun.aimPoint.rotation);
                 }
             }
             if (currentGun.muzzleFlash)
@@ -474,8 +468,7 @@ public class PlayerCharacterControllerOffline : EntityOffline
     }
     void RpcPlaySound()
     {
-        AudioSource source = null;
-        source = weaponAnim.GetComponent<AudioSource>();
+        AudioSource source = weaponAnim.GetComponent<AudioSource>();
         source.PlayOneShot(source.clip);
     }
     public void CmdReload()
@@ -622,7 +615,7 @@ public class PlayerCharacterControllerOffline : EntityOffline
         {
             rocketFirePoint.LookAt(cam.position + cam.forward * 200f);
         }
-        GameObject spawnedRocket = Instantiate(rocketEffect, rocketFirePoint.position, rocketFirePoint.rotation);
+        Instantiate(rocketEffect, rocketFirePoint.position, rocketFirePoint.rotation);
     }
     void SpawnGuide()
     {

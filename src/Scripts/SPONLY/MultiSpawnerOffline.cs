@@ -60,7 +60,7 @@ public partial class MultiSpawnerOffline : MonoBehaviour
                 }
 
                 CmdAddSpawned();
-                GameObject newSpawnEffect = Instantiate(spawnEffect, enemySpawnPoints[spawnPoint].position, enemySpawnPoints[spawnPoint].rotation);
+                Instantiate(spawnEffect, enemySpawnPoints[spawnPoint].position, enemySpawnPoints[spawnPoint].rotation);
             }
         }
         else if (enemiesSpawned >= enemiesInWave && GameObject.FindGameObjectsWithTag("Enemy").Length == 0 && !waveComplete)

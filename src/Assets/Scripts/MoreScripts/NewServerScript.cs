@@ -82,7 +82,6 @@ namespace UnityEngine.Networking
 			GUI.Box (new Rect (0, 0, Screen.width / 1.5f, Screen.height), string.Empty, "Smoke");
 			// if the server is being shown, Init the server GUI
 			if (showingServer) {
-				int buttonHeight = Screen.height / 10;
 				// if the server is active, show the shutdown button
 				if (NetworkServer.active || NetworkClient.active)
 				{
@@ -174,9 +173,6 @@ namespace UnityEngine.Networking
 				}
 			}else if(showingHost)// if the host is being shown, Init the host GUI
 			{
-				int leftRightMid = Screen.width / 40 + offsetX; // this is the left side of the mid of the screen
-				int topBotMid = (Screen.height / 20) + offsetY; //this is the top thing
-				int buttonHeight = Screen.height / 10;
 				if (NetworkServer.active || NetworkClient.active) { // destroy host
 					if (GUI.Button (new Rect (Screen.width / 40, Screen.height - (Screen.width / 12 * 1.1f), Screen.width / 12, Screen.width / 12), string.Empty, "Back")) {
 						showingHost = false;

@@ -171,8 +171,6 @@ public class PlayerCharacterController : Entity
         chatLog = new List<string>();
 
         startCol = Color.white;
-        float a = 0.3f;
-        float b = a / 1.778f;
 
         injuryOpac = 0f;
         analogueSize = Screen.height / 5;
@@ -202,24 +200,19 @@ public class PlayerCharacterController : Entity
 
         if (isLocalPlayer)
         {
-            int[] gunsGotten = new int[3];
-
             for (int i = 0; i < possibleWeapons.Length; i++)
             {
                 if (possibleWeapons[i].orderInLoadout == Loadout.primSecSid[0])
                 {
                     primarySecondarySidearm[0] = possibleWeapons[i].GetComponent<Animator>();
-                    gunsGotten[0] = i;
                 }
                 if (possibleWeapons[i].orderInLoadout == Loadout.primSecSid[1])
                 {
                     primarySecondarySidearm[1] = possibleWeapons[i].GetComponent<Animator>();
-                    gunsGotten[1] = i;
                 }
                 if (possibleWeapons[i].orderInLoadout == 11 + Loadout.primSecSid[2])
                 {
                     primarySecondarySidearm[2] = possibleWeapons[i].GetComponent<Animator>();
-                    gunsGotten[2] = i;
                 }
             }
 
