@@ -12,9 +12,9 @@ public partial class Guide : MonoBehaviour {
 			target = FindObjectOfType<EndLevel>().transform;
 		else if (FindObjectOfType<EndLevelOffline>())
 			target = FindObjectOfType<EndLevelOffline>().transform;
-		UnityEngine.AI.NavMeshHit closesHit;
-		UnityEngine.AI.NavMesh.SamplePosition(target.position, out closesHit, 100, -1);
-		agent.SetDestination(closesHit.position);
+		UnityEngine.AI.NavMeshHit closestHit;
+		UnityEngine.AI.NavMesh.SamplePosition(target.position, out closestHit, 100, -1);
+		agent.SetDestination(closestHit.position);
 	}
 
 	void Check() {

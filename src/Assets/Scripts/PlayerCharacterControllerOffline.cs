@@ -33,7 +33,7 @@ public class PlayerCharacterControllerOffline : EntityOffline
     public ParticleSystem flameEffect;
     public GameObject rocketEffect;
     public bool flaming;
-    float xMovPercent, yMovePercent;
+    float xMovePercent, yMovePercent;
     bool showGuns;
     float healthBarLength;
     bool spawning;
@@ -324,11 +324,11 @@ public class PlayerCharacterControllerOffline : EntityOffline
                     yMovePos = yMovePosTemp - (secondPointMove.y - firstPointMove.y);
                     xMovePos = Mathf.Clamp(xMovePos, xMovePosTemp - (analogueSize / 2), xMovePosTemp + (analogueSize / 2));
                     yMovePos = Mathf.Clamp(yMovePos, yMovePosTemp - (analogueSize / 2), yMovePosTemp + (analogueSize / 2));
-                    xMovPercent = (100 / -((analogueSize / 2) / (xMovePosTemp - xMovePos))) / 100;
+                    xMovePercent = (100 / -((analogueSize / 2) / (xMovePosTemp - xMovePos))) / 100;
                     yMovePercent = (100 / ((analogueSize / 2) / (yMovePosTemp - yMovePos))) / 100;
-                    if (xMovPercent < -0.2f || xMovPercent > 0.2f)
+                    if (xMovePercent < -0.2f || xMovePercent > 0.2f)
                     {
-                        sideSpeed = xMovPercent * moveSpeed;
+                        sideSpeed = xMovePercent * moveSpeed;
                     }
                     else
                     {
@@ -361,7 +361,7 @@ public class PlayerCharacterControllerOffline : EntityOffline
             if (GetComponent<CharacterController>())
             {
                 motion = transform.rotation * new Vector3(sideSpeed, -8.4f, forwardSpeed);
-                motion *= Mathf.Abs(xMovPercent) == 1 && Mathf.Abs(yMovePercent) == 1 ? 0.7f : 1;
+                motion *= Mathf.Abs(xMovePercent) == 1 && Mathf.Abs(yMovePercent) == 1 ? 0.7f : 1;
                 if (weaponAnim)
                 {
                     weaponAnim.SetFloat("MoveSpeed", new Vector2(sideSpeed, forwardSpeed).magnitude);
@@ -446,8 +446,8 @@ public class PlayerCharacterControllerOffline : EntityOffline
             }
             if (currentGun.muzzleFlash)
             {
-                GameObject newHitEffect = Instantiate(Resources.Load("MuzzleFlashEffect") as GameObject, muzzlePos, muzzleRot);
-                newHitEffect.transform.Rotate(0f, 90f, 0f);
+                GameObject gunshotFlash = Instantiate(Resources.Load("MuzzleFlashEffect") as GameObject, muzzlePos, muzzleRot);
+                gunshotFlash.transform.Rotate(0f, 90f, 0f);
             }
             currentGun.currentAmmoInMag--;
             RpcPlaySound();

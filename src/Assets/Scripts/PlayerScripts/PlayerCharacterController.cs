@@ -104,7 +104,7 @@ public class PlayerCharacterController : Entity
     public float chatLogAlpha;
     public float promotionAlpha;
 
-    Coroutine promCo, chatCo2;
+    Coroutine promCo, chatCo;
 
     Vector2 scrollPos;
     static int said;
@@ -137,17 +137,17 @@ public class PlayerCharacterController : Entity
 
     public IEnumerator ShowChatLog()
     {
-        if (chatCo2 != null)
-        StopCoroutine(chatCo2);
+        if (chatCo != null)
+        StopCoroutine(chatCo);
 
-        chatCo2 = StartCoroutine(ChangeChatOpac(1f, 0.25f));
+        chatCo = StartCoroutine(ChangeChatOpac(1f, 0.25f));
 
         yield return new WaitForSeconds(2f);
 
-        if (chatCo2 != null)
-        StopCoroutine(chatCo2);
+        if (chatCo != null)
+        StopCoroutine(chatCo);
 
-        chatCo2 = StartCoroutine(ChangeChatOpac(0f, 1f));
+        chatCo = StartCoroutine(ChangeChatOpac(0f, 1f));
     }
 
     IEnumerator ChangeChatOpac(float goal, float speed)
@@ -984,17 +984,17 @@ public class PlayerCharacterController : Entity
         spawning = true;
         canRespawn = false;
 
-        MultiSpawner wave = FindObjectOfType<MultiSpawner>();
+        MultiSpawner spawner = FindObjectOfType<MultiSpawner>();
 
-        wave.CmdCheckLoss();
-        wave.CmdIncreaseDeaths();
+        spawner.CmdCheckLoss();
+        spawner.CmdIncreaseDeaths();
 
         multiPlayerAnim.SetBool("Dead", true);
         weaponAnim.gameObject.SetActive(false);
 
         StartCoroutine(CameraDeath());
         CmdDoDeathStuff();
-        while (!wave.waveComplete)
+        while (!spawner.waveComplete)
         {
             yield return null;
         }

@@ -17,9 +17,9 @@ public partial class RotateToCamera : MonoBehaviour {
 	
 	void Update () {
         if (!thingToLookAt) { return; }
-        Vector3 targetPostition = new Vector3(thingToLookAt.position.x,thingToLookAt.position.y,
+        Vector3 targetPosition = new Vector3(thingToLookAt.position.x,thingToLookAt.position.y,
                            thingToLookAt.position.z) ;
-        targetRotation = Quaternion.LookRotation(targetPostition - new Vector3(transform.position.x, transform.position.y + 4, transform.position.z));
+        targetRotation = Quaternion.LookRotation(targetPosition - new Vector3(transform.position.x, transform.position.y + 4, transform.position.z));
         transform.eulerAngles = Vector3.up * Mathf.MoveTowardsAngle(transform.eulerAngles.y, targetRotation.eulerAngles.y + 180, 180 * Time.deltaTime);
 	}
 }
