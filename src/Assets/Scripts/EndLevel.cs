@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.Networking;
 
-public partial class EndLevel : NetworkBehaviour {
+public class EndLevel : NetworkBehaviour {
 
     [SyncVar]
     public bool beatenLevel = false;

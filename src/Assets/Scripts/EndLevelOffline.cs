@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Networking;
 
-public partial class EndLevelOffline : MonoBehaviour {
+public class EndLevelOffline : MonoBehaviour {
 
     public bool beatenLevel = false;
 

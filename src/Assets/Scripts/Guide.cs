@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class Guide : MonoBehaviour {
+public class Guide : MonoBehaviour {
 
 	UnityEngine.AI.NavMeshAgent agent;
 	public Transform target;

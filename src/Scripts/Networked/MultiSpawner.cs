@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.Networking;
 
-public partial class MultiSpawner : NetworkBehaviour
+public class MultiSpawner : NetworkBehaviour
 {
     #region Variables
     public GameObject[] normalEnemies;

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.Networking;
 
-public partial class MultiSpawnerOffline : MonoBehaviour
+public class MultiSpawnerOffline : MonoBehaviour
 {
     #region Variables
     public GameObject[] normalEnemies;

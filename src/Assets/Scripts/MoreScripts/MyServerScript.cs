@@ -9,7 +9,7 @@ using System.ComponentModel;
 namespace UnityEngine.Networking
 {
 	[EditorBrowsable (EditorBrowsableState.Never)]
-	public partial class MyServerScript : NetworkLobbyManager {
+	public class MyServerScript : NetworkLobbyManager {
 
 		#region variables
 		[SerializeField] public int offsetX;       // the offset of the GUI elements in the X

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class RotateToCamera : MonoBehaviour {
+public class RotateToCamera : MonoBehaviour {
     public Transform thingToLookAt;
     Quaternion targetRotation;
 

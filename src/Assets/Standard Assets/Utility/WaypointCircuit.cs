@@ -2,9 +2,9 @@ using UnityEngine;
 
 namespace UnityStandardAssets.Utility
 {
-    public partial class WaypointCircuit : MonoBehaviour
+    public class WaypointCircuit : MonoBehaviour
     {
-        public partial struct RoutePoint
+        public struct RoutePoint
         {
             public Vector3 position;
             public Vector3 direction;
